@@ -130,7 +130,7 @@ public class _PlayerScript : MonoBehaviour {
         {
             // Rotation eases toward grHitAngle over about 0.3 s, and stops once the ground has
             // been hit.
-            rotation.z = Mathf.SmoothDamp(rotation.z, grHitAngle, ref grHitAngleV, 0.3f);
+            rotation.z = Mathf.SmoothDampAngle(rotation.z, grHitAngle, ref grHitAngleV, 0.3f);
         }
         transform.eulerAngles = rotation;
       

@@ -212,13 +212,13 @@ namespace UnityEngine
 
     public static class Mathf
     {
-        // A critically damped spring toward target over about smoothTime seconds.
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
+        // A critically damped spring toward target over about smoothTime seconds, the short way round.
+        public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
         {
             float omega = 2.0f / smoothTime;
             float x = omega * Time.deltaTime;
             float decay = 1.0f / (1.0f + x + 0.48f * x * x + 0.235f * x * x * x);
-            float change = current - target;
+            float change = ((current - target) % 360 + 540) % 360 - 180;
             float temp = (currentVelocity + omega * change) * Time.deltaTime;
             currentVelocity = (currentVelocity - omega * temp) * decay;
             return target + (change + temp) * decay;

@@ -164,7 +164,8 @@ public class GameTests
     {
         StartPlay();
         Put("_crow");
-        Play("wait 2", "hit _crow(Clone)");
+        Play("OnPointerDown", "wait 2", "hit _crow(Clone)", "wait 0.2");
+        Assert.True(Plane.eulerAngles.z < 40 || Plane.eulerAngles.z > 290);
         int best = PlayerPrefs.GetInt("topScore");
         Assert.True(best > 0 && Shown("gameOverPanel") && Shown("newRecordIcon"));
         Assert.False(Shown("pauseButton") || Shown("scoreLabel"));
