@@ -197,8 +197,8 @@ public class _GameManager : MonoBehaviour
         {
             pauseButton.SetActive(false);
             scoreLabel.gameObject.SetActive(false);
-            var lol = FindObjectsOfType(typeof(GameObject)) as GameObject[];
-            foreach (GameObject item in lol)
+            var allObjects = FindObjectsOfType(typeof(GameObject)) as GameObject[];
+            foreach (GameObject item in allObjects)
             {
                 // Every GameObject gets GameOverMessage, including this one, which sets gameEnded
                 // and stops scoring and spawning.
