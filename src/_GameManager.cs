@@ -39,7 +39,7 @@ public class _GameManager : MonoBehaviour
     public float coinsSpawnRate;
     public Vector2 objectSpawnLineY;
     public string curLevel;
-    private GameObject playerPrefab;
+    private GameObject playerPlane;
     private bool paused;
     private float scoreFloat;
     private int score;
@@ -55,7 +55,7 @@ public class _GameManager : MonoBehaviour
     void Start()
     {
         AdsManager.ShowBannerAd();
-        playerPrefab = GameObject.Find("_Player_plane");
+        playerPlane = GameObject.Find("_Player_plane");
         //initialise coins
         coins = 0;
         highScoreMenuText.text = "Best: " + PlayerPrefs.GetInt("topScore");
@@ -96,7 +96,7 @@ public class _GameManager : MonoBehaviour
             EnemySpawner();
             if (pointerHold == true)
             {
-                playerPrefab.GetComponent<_PlayerScript>().EngineThrust();
+                playerPlane.GetComponent<_PlayerScript>().EngineThrust();
             }
 
             pauseButton.SetActive(true);
