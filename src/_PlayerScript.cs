@@ -16,7 +16,7 @@ public class _PlayerScript : MonoBehaviour {
     public AudioClip crashSnd;
     public float yVelocity;
     public float maxSpeed = 5f;
-    private float psSpRateC;
+    private float smokeSpawnCount;
     private bool gameEnded;
     private bool hitGround;
     private float grHitAngle;
@@ -87,8 +87,8 @@ public class _PlayerScript : MonoBehaviour {
 
     void SmokeParticle ()
     {
-        psSpRateC += Time.deltaTime;
-        if (psSpRateC >= spawnSmokeRate)
+        smokeSpawnCount += Time.deltaTime;
+        if (smokeSpawnCount >= spawnSmokeRate)
         {
             int rndChance = Random.Range(0, 10);
             float particleSize = Random.Range(0.5f,1.5f);
@@ -109,7 +109,7 @@ public class _PlayerScript : MonoBehaviour {
             GameObject newPart = Instantiate(smokePSparts[0], smokePsSpawn.position, smokePsSpawn.rotation);
             newPart.transform.localScale = new Vector3(particleSize, particleSize, 1.0f);
             newPart.transform.parent = GameObject.Find("_particlesParent").transform;
-            psSpRateC = 0;
+            smokeSpawnCount = 0;
         }
 
     }
