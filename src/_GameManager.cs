@@ -180,9 +180,7 @@ public class _GameManager : MonoBehaviour
     private void SpawnCoin()
     {
         Vector3 spawn = Vector3.zero;
-        float rnd = UnityEngine.Random.Range(objectSpawnLineY.x, objectSpawnLineY.y);
-
-        spawn.y = rnd;
+        spawn.y = UnityEngine.Random.Range(objectSpawnLineY.x, objectSpawnLineY.y);
         // Coins always appear at x = 25, with only the height picked from objectSpawnLineY.
         spawn.x = 25;
         Instantiate(coinObject, spawn, Quaternion.identity);
